@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 public class MainMenu : MonoBehaviour
 {
     [Header("Scene Names")]
-    public string startScene = "Library";
+    public string startScene = "LibraryScene";
     public string howToPlayScene = "HowToPlay";
 
     
