@@ -89,7 +89,7 @@ public class NotebookInteractScreen : MonoBehaviour, IDataPersistence
             int index = allBurrow.list.IndexOf(person);
             // Rows step by Offset from the title plus extraFromTitle; with Offset (0,-1), row 2
             // sits 2 units below row 0.
-            Vector3 pos = new Vector3(RefPos.x - Offset.x * index, RefPos.y - Offset .y * index, RefPos.z);
+            Vector3 pos = new Vector3(RefPos.x + Offset.x * index, RefPos.y + Offset.y * index, RefPos.z);
             GameObject obj = Instantiate(textPrefab, pos, Quaternion.identity, gameObject.transform);
             texts.Add(obj);
 
@@ -105,7 +105,7 @@ public class NotebookInteractScreen : MonoBehaviour, IDataPersistence
         foreach (Human person in allLate.list) //aciasaza toti care n-au referit cartea
         {
             int index = allLate.list.IndexOf(person);
-            Vector3 pos = new Vector3(LateRef.x - Offset.x * index, LateRef.y - Offset.y * index, LateRef.z);
+            Vector3 pos = new Vector3(LateRef.x + Offset.x * index, LateRef.y + Offset.y * index, LateRef.z);
             GameObject obj = Instantiate(textPrefab, pos, Quaternion.identity, gameObject.transform);
             texts.Add(obj);
 
