@@ -19,8 +19,8 @@ namespace UnityEngine
 
         public static void Step()
         {
-            Each(b => { if (!b.started) { b.started = true; b.Send("Start"); } });
             Time.frameCount++;
+            Each(b => { if (!b.started) { b.started = true; b.Send("Start"); } });
             Time.time += Time.fixedDeltaTime;
             Each(b => b.Send("FixedUpdate"));
             foreach (Rigidbody2D body in Object.FindObjectsOfType<Rigidbody2D>())
