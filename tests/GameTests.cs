@@ -15,7 +15,7 @@ using static Program;
 /// One test a job, with the objects wired as the scenes wire them and run by the stand-in's
 /// frames. Each test starts on an empty engine with the scripts' static events reset.
 /// </summary>
-public class GameTests
+public class GameTests : IDisposable
 {
     private readonly string savePath;
 
@@ -29,6 +29,11 @@ public class GameTests
         NotebookTrigger.Disabled = delegate { };
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         savePath = Path.Combine(Application.persistentDataPath, "save.json");
+    }
+
+    public void Dispose()
+    {
+        if (Directory.Exists(Application.persistentDataPath)) Directory.Delete(Application.persistentDataPath, true);
     }
 
     [Fact]
