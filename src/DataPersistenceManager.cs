@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using System.Linq;
 using System;
 
@@ -53,8 +54,7 @@ public class DataPersistenceManager : MonoBehaviour
         instance = this;
         DontDestroyOnLoad(this.gameObject);
 
-        // Persistence objects are found once, here; objects created or loaded later are never
-        // saved or loaded.
+        // Persistence objects are found here, and again for each scene loaded later.
         dataPersistenceList = FindAllDataPersistenceObjects();
         Debug.Log($"{dataPersistenceList.Count()}");
         dataHandler = new FileDataHandler(Application.persistentDataPath, fileName);
@@ -98,6 +98,15 @@ public class DataPersistenceManager : MonoBehaviour
     }
     private void Start()
     {
+        // This scene's objects were loaded in Awake; each scene loaded later replaces the list,
+        // so its objects are loaded and saved, and destroyed ones are dropped.
+        SceneManager.sceneLoaded += OnSceneLoaded;
+    }
+
+    private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+    {
+        dataPersistenceList = FindAllDataPersistenceObjects();
+        LoadGame();
     }
 
     private List<IDataPersistence> FindAllDataPersistenceObjects()

@@ -24,6 +24,12 @@ public class DoorInteract : MonoBehaviour ,Interactable
         // stays locked until the cycle turns.
         Clock.TimeSectionChange += OnTimeSetChange;
     }
+
+    private void OnDestroy()
+    {
+        Clock.TimeSectionChange -= OnTimeSetChange;
+    }
+
     public void Interact()
     {
         if (CanExit)

@@ -47,6 +47,7 @@ namespace UnityEngine
             Application.isPlaying = true;
             SceneManagement.SceneManager.scenes.Clear();
             SceneManagement.SceneManager.activeScene = null;
+            SceneManagement.SceneManager.sceneLoaded = null;
         }
 
         private static void Each(Action<MonoBehaviour> message)

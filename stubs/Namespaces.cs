@@ -10,18 +10,30 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
 
     public delegate void UnityAction<T0>(T0 arg0);
+
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 }
 
 namespace UnityEngine.SceneManagement
 {
+    public struct Scene
+    {
+    }
+
+    public enum LoadSceneMode
+    {
+        Single
+    }
+
     /// <summary>
     /// The host puts a builder for each scene into scenes; LoadScene destroys every object that
-    /// DontDestroyOnLoad does not keep, then builds the named scene.
+    /// DontDestroyOnLoad does not keep, builds the named scene, then tells sceneLoaded.
     /// </summary>
     public static class SceneManager
     {
         public static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         public static string activeScene;
+        public static Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
         public static void LoadScene(string sceneName)
         {
@@ -36,6 +48,7 @@ namespace UnityEngine.SceneManagement
             }
             activeScene = sceneName;
             build();
+            sceneLoaded?.Invoke(new Scene(), LoadSceneMode.Single);
         }
     }
 }

@@ -155,8 +155,10 @@ namespace UnityEngine
             }
         }
 
+        // Scripts that woke hear OnDestroy before their object is gone.
         internal void Forget()
         {
+            foreach (MonoBehaviour behaviour in components.OfType<MonoBehaviour>()) if (behaviour.awoken) behaviour.Send("OnDestroy");
             destroyed = true;
             Engine.objects.Remove(this);
             foreach (Component component in components) component.destroyed = true;
@@ -248,7 +250,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        private bool awoken;
+        internal bool awoken;
         internal bool started;
         private List<Routine> routines = new List<Routine>();
 

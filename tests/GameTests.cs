@@ -225,19 +225,26 @@ public class GameTests : IDisposable
     public void TheDoorOpensOnlyAtNightAndThenSavesAndGoesOutside()
     {
         SceneManager.scenes["OutsideScene"] = () => { };
+        SceneManager.scenes["LibraryScene"] = () => new GameObject("Clock").AddComponent<Clock>();
         Clock clock = new GameObject("Clock").AddComponent<Clock>();
         MakeManager();
         GameObject door = MakeTrigger("Door", 0, 0);
         DoorInteract exit = door.AddComponent<DoorInteract>();
         door.SetActive(true);
+        Engine.Step();
 
         exit.Interact();
         Assert.Null(SceneManager.activeScene);
         Assert.False(File.Exists(savePath));
+        clock._time = 25;
         clock.TimeSection = TimeSection.Night;
         exit.Interact();
         Assert.Equal("OutsideScene", SceneManager.activeScene);
         Assert.True(File.Exists(savePath));
+
+        // Back in the library, as when the enemy catches the player, the new clock loads the save.
+        SceneManager.LoadScene("LibraryScene");
+        Assert.Equal(25, UnityEngine.Object.FindObjectOfType<Clock>()._time);
     }
 
     [Fact]
