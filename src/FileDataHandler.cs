@@ -3,21 +3,21 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// Reads and writes the save as JSON at dataDirPath/dataFaleName.
+/// Reads and writes the save as JSON at dataDirPath/dataFileName.
 /// </summary>
 public class FileDataHandler
 {
     private string dataDirPath = "";
-    private string dataFaleName = "";
+    private string dataFileName = "";
 
-    public FileDataHandler(string dataDirPath, string dataFaleName)
+    public FileDataHandler(string dataDirPath, string dataFileName)
     {
         this.dataDirPath = dataDirPath;
-        this.dataFaleName = dataFaleName;
+        this.dataFileName = dataFileName;
     }
     public GameData Load()
     {
-        string fullPath = Path.Combine(dataDirPath, dataFaleName);
+        string fullPath = Path.Combine(dataDirPath, dataFileName);
         GameData loadedData = null;
         // A missing file gives null without an error.
         if (File.Exists(fullPath))
@@ -48,7 +48,7 @@ public class FileDataHandler
 
     public void Save(GameData data)
     {
-        string fullPath = Path.Combine(dataDirPath, dataFaleName);
+        string fullPath = Path.Combine(dataDirPath, dataFileName);
         try
         {
             // The directory is created first, because FileStream cannot create missing folders.
