@@ -22,12 +22,12 @@ public class DoorInteract : MonoBehaviour ,Interactable
 
         // CanExit updates only on the next section change, so a door that loads during the night
         // stays locked until the cycle turns.
-        Clock.TimeSectionChange += OnTimeSetChange;
+        Clock.TimeSectionChange += OnTimeSectionChange;
     }
 
     private void OnDestroy()
     {
-        Clock.TimeSectionChange -= OnTimeSetChange;
+        Clock.TimeSectionChange -= OnTimeSectionChange;
     }
 
     public void Interact()
@@ -58,7 +58,7 @@ public class DoorInteract : MonoBehaviour ,Interactable
         }
     }
 
-    public void OnTimeSetChange(TimeSection timeSection)
+    public void OnTimeSectionChange(TimeSection timeSection)
     {
         CanExit = (timeSection == TimeSection.Night);
     }
