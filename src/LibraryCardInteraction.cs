@@ -13,20 +13,20 @@ public class LibraryCardInteraction : MonoBehaviour
     {
         for (int i = 0; i < burrowed.Count; i++) //selects according object 
         {
-            GameObject cardu = Instantiate(burrowed[i]);
-            cardu.transform.parent = gameObject.transform;
+            GameObject borrowedCard = Instantiate(burrowed[i]);
+            borrowedCard.transform.parent = gameObject.transform;
             // Each card is shifted 0.5 left and down per index; the third card, index 2, sits 1.0
             // down and to the left.
-            cardu.transform.position = new Vector3(cardu.transform.position.x - 0.5f * i, cardu.transform.position.y - 0.5f * i, cardu.transform.position.z);
+            borrowedCard.transform.position = new Vector3(borrowedCard.transform.position.x - 0.5f * i, borrowedCard.transform.position.y - 0.5f * i, borrowedCard.transform.position.z);
             //extend the pile down
         }
         for (int i = 0; i < late.Count; i++) //selects according object 
         {
-            GameObject cardl = Instantiate(late[i]);
+            GameObject lateCard = Instantiate(late[i]);
             // Late cards restart at index 0, so their pile begins at its own prefab position and
             // does not continue the borrowed pile.
-            cardl.transform.parent = gameObject.transform;
-            cardl.transform.position = new Vector3(cardl.transform.position.x - 0.5f * i, cardl.transform.position.y - 0.5f * i, cardl.transform.position.z);
+            lateCard.transform.parent = gameObject.transform;
+            lateCard.transform.position = new Vector3(lateCard.transform.position.x - 0.5f * i, lateCard.transform.position.y - 0.5f * i, lateCard.transform.position.z);
             //extend the pile down
         }
     }
