@@ -12,8 +12,9 @@ using static Program;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// One test a job, with the objects wired as the scenes wire them and run by the stand-in's
-/// frames. Each test starts on an empty engine with the scripts' static events reset.
+/// A test for each thing the game does, with the objects wired as the scenes wire them and run
+/// by the stand-in's frames. Each test starts on an empty engine with the scripts' static events
+/// reset.
 /// </summary>
 public class GameTests : IDisposable
 {
