@@ -30,12 +30,11 @@ public class Arrow : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        Vector3 toPos = targetPos;
         Vector3 fromPos = Camera.main.transform.position;
         fromPos.z = 0f;
         // The camera z is zeroed so the direction stays in the 2D plane and the angle is not
         // skewed by camera depth.
-        Vector3 dir = (toPos - fromPos).normalized;
+        Vector3 dir = (targetPos - fromPos).normalized;
         float angle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
         // Atan2 returns -180..180; adding 360 maps it to 0..360, so a target straight down gives
         // 270 rather than -90.
